@@ -1,0 +1,55 @@
+using Steamworks;
+using UnityEngine;
+
+
+/// <summary>
+/// Host runs the AI and sends ticks; clients only run UpdateRemoteclient to follow host data.
+/// </summary>
+public class AI_NetworkBehaviour : MonoBehaviour_NetworkTick
+{
+    public AI_NetworkBehaviourType behaviourType;
+    public Network_Entity networkEntity;
+
+    [HideInInspector]
+    public Dravelin_Network network;
+
+    private void Start()
+    {
+        // Fetched in Start, so network is null before the first frame.
+        network = ComponentManager<Dravelin_Network>.Value;
+    }
+    void Update ()
+    {
+        if (Dravelin_Network.IsHost)
+        {
+            UpdateHost();
+        }
+        else
+        {
+            UpdateRemoteclient();
+        }
+    }
+
+    public virtual void OnRestore(RGD_AI_NetworkBehaviour rgdNetworkBehaviour)
+    {
+
+    }
+
+    public void SetNetworkIndexes(uint objectIndex, uint behaviourIndex, uint entityObjectIndex)
+    {
+        this.ObjectIndex = objectIndex;
+        this.BehaviourIndex = behaviourIndex;
+        // The entity gets its own index separate from this behaviour's object index.
+        this.networkEntity.ObjectIndex = entityObjectIndex;
+    }
+
+    protected virtual void UpdateHost()
+    {
+        UpdateNetworkTick();
+    }
+
+    protected virtual void UpdateRemoteclient()
+    {
+
+    }
+}

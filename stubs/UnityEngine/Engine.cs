@@ -96,11 +96,11 @@ namespace UnityEngine
             return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components.OfType<MonoBehaviour>()).ToList();
         }
 
-        internal static IEnumerable<T> FindObjects<T>()
+        internal static IEnumerable<T> FindObjects<T>(bool includeInactive = false)
         {
             foreach (GameObject go in objects.ToList())
             {
-                if (!go.activeInHierarchy) continue;
+                if (includeInactive ? go.m_Destroyed || go.transform.root.gameObject.m_IsAsset : !go.activeInHierarchy) continue;
                 if (go is T g) yield return g;
                 foreach (Component c in go.m_Components.ToList())
                     if (c is T t && !c.m_Destroyed) yield return t;

@@ -89,5 +89,10 @@ namespace UnityEngine
         {
             return Engine.FindObjects<T>().ToArray();
         }
+
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        {
+            return Engine.FindObjects<T>(includeInactive).ToArray();
+        }
     }
 }

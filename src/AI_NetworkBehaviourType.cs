@@ -1,0 +1,6 @@
+public enum AI_NetworkBehaviourType
+{
+    StoneBird,
+    PufferFish,
+    Charger
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Anchor_Throwable_Stand : MonoBehaviour
+{
+}

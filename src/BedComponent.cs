@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BedComponent : MonoBehaviour
+{
+    public bool Sleeping;
+}

@@ -1,0 +1,3 @@
+public class Brick_Wet : Block
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks the raft's floating body.
+/// </summary>
+public class Buoyancy : MonoBehaviour
+{
+}

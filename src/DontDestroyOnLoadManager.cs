@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class DontDestroyOnLoadManager
+{
+    public static void AddGameObject(GameObject gameObject)
+    {
+        Object.DontDestroyOnLoad(gameObject);
+    }
+}

@@ -1,0 +1,5 @@
+public enum EntityType
+{
+    Player,
+    Enemy
+}

@@ -1,0 +1,25 @@
+public enum Messages
+{
+    Save,
+    Update,
+    CreateHostNetwork,
+    CreateHostNetworkEntities,
+    WorldInfo_Create,
+    WorldInfo_Update,
+    Raft_Create,
+    Raft_Update,
+    WorldManager_CreateLandmarks,
+    WorldManager_ResetWorldToCenter,
+    WeatherManager_SetWeather,
+    TextWriter_Create,
+    DamageEntity,
+    HostEntities_CreateAINetworkBehaviour,
+    Seagull_Create,
+    Shark_Create,
+    RemoveNetworkBehaviour,
+    StoneBird_DropStone,
+    PufferFish_Explode,
+    StationaryAnchorCreate,
+    StationaryAnchorUse,
+    Arrow_Hit
+}

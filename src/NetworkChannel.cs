@@ -1,0 +1,4 @@
+public enum NetworkChannel
+{
+    Channel_Game
+}

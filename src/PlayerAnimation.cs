@@ -1,0 +1,4 @@
+public enum PlayerAnimation
+{
+    Trigger_Jump
+}

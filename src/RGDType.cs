@@ -1,0 +1,27 @@
+public enum RGDType
+{
+    Block,
+    Block_Door,
+    Block_Cropplot,
+    Block_CookingStand,
+    Block_Storage,
+    Block_AnchorStationary,
+    Block_AnchorThrowable,
+    Block_ItemCollector,
+    Block_Scarecrow,
+    Block_Brick,
+    Block_BirdsNest,
+    Block_ResearchTable,
+    Block_Sail,
+    Block_Sharkbait,
+    Block_Reciever,
+    NetworkBehaviour_NetworkHost,
+    NetworkBehaviour_BedManager,
+    NetworkBehaviour_NetworkEntities,
+    NetworkBehaviour_ObjectSpawnerManager,
+    NetworkBehaviour_PickupObjectManager,
+    Entity_Shark,
+    Entity_Seagull,
+    ID_TextWriterObject,
+    AI_NetworkBehaviour
+}

@@ -1,0 +1,7 @@
+public enum SceneEvent
+{
+    JoinGame,
+    ExitGame,
+    SceneChange_Start,
+    ToLobby
+}

@@ -1,0 +1,7 @@
+public enum SteamKeyResult
+{
+    Valid,
+    NoMatch,
+    WrongFormat,
+    NoKeysAvailable
+}

@@ -1,0 +1,5 @@
+public enum WellBeing
+{
+    Good,
+    Bad
+}

@@ -15,5 +15,7 @@ public class AI_StateMachine_Charger : AI_StateMachine
         // This is set after base.Start returns, so it is filled on clients too, even though only
         // the host ticks states.
         networkHost = ComponentManager<Network_Host>.Value;
+        // The charge goes at whoever the chase reached.
+        GetComponentInChildren<AI_State_Chase>().Action_ChaseComplete += player => target = player;
     }
 }

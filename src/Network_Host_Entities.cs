@@ -24,6 +24,27 @@ public class Network_Host_Entities : MonoBehaviour_Network, SceneEventInterface
 		{
 			Dravelin_Network.OnWorldReceivedLate += CheckSharkRespawn;
 		}
+		SaveAndLoad.LoadAINetworkBehavioursComplete += RestoreAINetworkBehaviours;
+	}
+
+	private void OnDestroy()
+	{
+		SaveAndLoad.LoadAINetworkBehavioursComplete -= RestoreAINetworkBehaviours;
+	}
+
+	/// <summary>
+	/// Saved creatures come back with their indices, and each gets its record.
+	/// </summary>
+	private void RestoreAINetworkBehaviours(List<RGD_AI_NetworkBehaviour> rgdBehaviours)
+	{
+		foreach (RGD_AI_NetworkBehaviour rgd in rgdBehaviours)
+		{
+			AI_NetworkBehaviour created = CreateAINetworkBehaviour(rgd.behaviourType, rgd.Position.Value, rgd.objectIndex, rgd.behaviourIndex, rgd.entityObjectIndex);
+			if (created != null)
+			{
+				created.OnRestore(rgd);
+			}
+		}
 	}
 	private void Start()
 	{

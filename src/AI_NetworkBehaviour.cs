@@ -35,6 +35,19 @@ public class AI_NetworkBehaviour : MonoBehaviour_NetworkTick
 
     }
 
+    public override void Serialize_Create()
+    {
+        base.Serialize_Create();
+
+        // Tells clients to spawn this behaviour at the current position.
+        AddMessage(new Message_HostEntities_CreateAINetworkBehaviour(
+                Messages.HostEntities_CreateAINetworkBehaviour,
+                ComponentManager<Network_Host_Entities>.Value,
+                transform.position,
+                this
+            ));
+    }
+
     public void SetNetworkIndexes(uint objectIndex, uint behaviourIndex, uint entityObjectIndex)
     {
         this.ObjectIndex = objectIndex;

@@ -32,14 +32,23 @@ public class AI_NetworkBehaviour_PufferFish : AI_NetworkBehaviour
         stateMachinePufferFish.transform.rotation = Quaternion.Lerp(stateMachinePufferFish.transform.rotation, Quaternion.Euler(networkEuler), Time.deltaTime * rotationLerpSpeed);
     }
 
-    /// <summary>
-    /// Nothing in this class writes networkPosition or networkEuler after Awake, so the client
-    /// stays lerping to the spawn pose.
-    /// </summary>
+    public override void Serialize_Update()
+    {
+        // Sent each network tick; clients lerp towards this pose in UpdateRemoteclient.
+        AddMessage(new Message_PufferFish_Update(Messages.Update, this, stateMachinePufferFish.transform));
+    }
+
     public override bool Deserialize(Message_NetworkBehaviour msg, CSteamID remoteID)
     {
         switch (msg.type)
         {
+            case Messages.Update:
+                Message_PufferFish_Update m_update = (Message_PufferFish_Update)msg;
+                networkPosition = m_update.Position.Value;
+                networkEuler = m_update.Euler.Value;
+
+                break;
+
             case Messages.PufferFish_Explode:
 
                 Message_NetworkBehaviour_Vector3 m_direction = (Message_NetworkBehaviour_Vector3)msg;
@@ -59,5 +68,17 @@ public class AI_NetworkBehaviour_PufferFish : AI_NetworkBehaviour
 
         // Returns false for every message type, including handled ones.
         return false;
+    }
+}
+
+[System.Serializable]
+public class Message_PufferFish_Update : Message_NetworkBehaviour
+{
+    public SerializableVector3 Position, Euler;
+
+    public Message_PufferFish_Update(Messages type, MonoBehaviour_Network behaviour, Transform pufferFish) : base(type, behaviour)
+    {
+        Position = new SerializableVector3(pufferFish.position);
+        Euler = new SerializableVector3(pufferFish.eulerAngles);
     }
 }

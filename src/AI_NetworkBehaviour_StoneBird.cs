@@ -52,19 +52,6 @@ public class AI_NetworkBehaviour_StoneBird : AI_NetworkBehaviour
         _rgdStoneBird.RestoreBird(this);
     }
 
-    public override void Serialize_Create()
-    {
-        base.Serialize_Create();
-
-        // Tells clients to spawn this behaviour at the current position.
-        AddMessage(new Message_HostEntities_CreateAINetworkBehaviour(
-                Messages.HostEntities_CreateAINetworkBehaviour,
-                ComponentManager<Network_Host_Entities>.Value,
-                transform.position,
-                this
-            ));
-    }
-
     public override void Serialize_Update()
     {
         // Sent each network tick with pose, stone state and animator values.

@@ -25,8 +25,8 @@ public class AI_State_AirLand_AwayFromPlayer : AI_State_AirLand
 
     public override bool SetRandomLandPosition()
     {
-        // Base return is ignored; a failed base search leaves the old landPosition to be checked.
-        base.SetRandomLandPosition();
+        // Without any land in reach there is nothing to check against the players.
+        if (!base.SetRandomLandPosition()) return false;
 
         for (int i = 0; i < 200; i++)
         {

@@ -45,9 +45,7 @@ public class AI_State_Chase : AI_State
         }
         else
         {
-            // The rate is scaled by deltaTime here and again inside ChangeMovementSpeedTowards, so
-            // acceleration is very slow.
-            movement.ChangeMovementSpeedTowards(targetMovementSpeed, Time.deltaTime * 5);
+            movement.ChangeMovementSpeedTowards(targetMovementSpeed, 5);
             movement.MoveLookObstruction(stateMachine.transform, target.transform.position, movement.movementSpeed, movement.rotationSpeed);
 
             if (Helper.WithinDistance(stateMachine.transform.position, target.transform.position, distanceToChaseTarget))

@@ -1,0 +1,87 @@
+using System;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from the menu with a new game on the host, as the start does; leaving the game
+/// afterwards must not have thrown in any script.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected const ulong Host = 76561198000000001UL;
+    protected const ulong Client = 76561198000000002UL;
+
+    protected World world;
+
+    protected GameTest()
+    {
+        SteamNetworking.ClearPackets();
+        SteamUser.SignedInUser = Host;
+        GameScene.LoadMenu();
+        GameScene.Network.HostID = new CSteamID(Host);
+        Engine.Exceptions.Clear();
+        GameManager.IsInNewGame = true;
+        GameManager.GameMode = GameMode.Normal;
+        GameManager.FriendlyFire = false;
+        CanvasHelper.ActiveMenu = PanelType.HUD;
+        Stat_WellBeing.Factor = WellBeing.Good;
+        SaveAndLoad.CurrentGameFileName = "Test";
+        SaveAndLoad.WorldGuid = Guid.NewGuid();
+    }
+
+    /// <summary>
+    /// The game scene as the signed-in user sees it; the host's user hosts it.
+    /// </summary>
+    protected World StartGame(ulong user = Host)
+    {
+        if (world != null)
+        {
+            GameManager.ExitGame();
+            GameScene.LoadMenu();
+        }
+        SteamUser.SignedInUser = user;
+        world = GameScene.Build();
+        Run(0.1f);
+        return world;
+    }
+
+    protected static void Run(float seconds)
+    {
+        Engine.RunSeconds(seconds, GameScene.DeltaTime);
+    }
+
+    protected static bool RunUntil(Func<bool> condition, float maxSeconds)
+    {
+        for (float t = 0f; t < maxSeconds; t += GameScene.DeltaTime)
+        {
+            if (condition()) return true;
+            Engine.RunFrame(GameScene.DeltaTime);
+        }
+        return condition();
+    }
+
+    protected AI_NetworkBehaviour Spawn(AI_NetworkBehaviourType type, Vector3 position)
+    {
+        return world.entities.CreateAINetworkBehaviour(type, position);
+    }
+
+    protected static Vector3 PlayerInWater = new Vector3(0f, -2f, 7f);
+
+    protected void PutInWater(Network_Player player, Vector3 position)
+    {
+        player.transform.SetParent(null);
+        player.transform.position = position;
+        Run(0.1f);
+    }
+
+    public void Dispose()
+    {
+        GameManager.ExitGame();
+        GameScene.LoadMenu();
+        SteamUser.SignedInUser = Host;
+        Assert.Empty(Engine.Exceptions);
+    }
+}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Steamworks;
 using UnityEngine;
 
@@ -39,13 +40,18 @@ public class Network_Player : MonoBehaviour_NetworkTick
 
     private void Start()
     {
-        // A player who joins gets the world from the host.
+        // A player who joins gets the world from the host, the host's own behaviours first: the
+        // others' create messages go through them.
         if (!IsLocalPlayer && Dravelin_Network.IsHost)
         {
+            List<MonoBehaviour_Network> behaviours = new List<MonoBehaviour_Network> { ComponentManager<Network_Host>.Value, ComponentManager<Network_Host_Entities>.Value };
             for (uint i = 1; i <= NetworkUpdateManager.GetCurrentBehaviourIndex(); i++)
             {
                 MonoBehaviour_Network behaviour = NetworkUpdateManager.GetBehaviourFromIndex(i);
-                if (behaviour == null) continue;
+                if (behaviour != null && !behaviours.Contains(behaviour)) behaviours.Add(behaviour);
+            }
+            foreach (MonoBehaviour_Network behaviour in behaviours)
+            {
                 behaviour.Serialize_Create();
                 behaviour.SendMessages(steamID);
             }

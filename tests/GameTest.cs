@@ -33,9 +33,11 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// The game scene as the signed-in user sees it; the host's user hosts it.
+    /// The game scene as the signed-in user sees it; the host's user hosts it. A second call plays
+    /// another peer: the scene is left and built again, and only the packets sent to that user remain.
+    /// Setup runs before the first frame, where the packets are read.
     /// </summary>
-    protected World StartGame(ulong user = Host)
+    protected World StartGame(ulong user = Host, Action setup = null)
     {
         if (world != null)
         {
@@ -44,8 +46,19 @@ public abstract class GameTest : IDisposable
         }
         SteamUser.SignedInUser = user;
         world = GameScene.Build();
+        setup?.Invoke();
         Run(0.1f);
         return world;
+    }
+
+    protected static Network_Player Join(ulong user)
+    {
+        return GameScene.AddPlayer(new CSteamID(user), new Vector3(2f, 1.52f, 0f));
+    }
+
+    protected static T Find<T>(Func<T, bool> match) where T : UnityEngine.Object
+    {
+        return System.Linq.Enumerable.FirstOrDefault(UnityEngine.Object.FindObjectsOfType<T>(), match);
     }
 
     protected static void Run(float seconds)

@@ -90,6 +90,43 @@ public abstract class GameTest : IDisposable
         Run(0.1f);
     }
 
+    /// <summary>
+    /// The mouse's part: turns the local player's view by these degrees in one frame.
+    /// </summary>
+    protected static void Look(float yaw, float pitch)
+    {
+        Input.SetAxis("Mouse X", yaw);
+        Input.SetAxis("Mouse Y", pitch);
+        Engine.RunFrame(GameScene.DeltaTime);
+        Input.SetAxis("Mouse X", 0f);
+        Input.SetAxis("Mouse Y", 0f);
+    }
+
+    protected static void AssertNear(Vector3 expected, Vector3 actual, float tolerance = 0.01f)
+    {
+        Assert.True(Vector3.Distance(expected, actual) <= tolerance, "expected " + expected + " but was " + actual);
+    }
+
+    protected static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Engine.RunFrame(GameScene.DeltaTime);
+        Input.SetKey(key, false);
+    }
+
+    /// <summary>
+    /// The local player, standing beside the anchor the world places, looks at it and uses it.
+    /// </summary>
+    protected Anchor_Stationary UseNewAnchor()
+    {
+        Anchor_Stationary anchor = world.PlaceAnchor();
+        world.player.transform.position = new Vector3(1f, 1.52f, 0f);
+        Run(0.1f);
+        Look(90f, -40f);
+        Press(KeyCode.E);
+        return anchor;
+    }
+
     public void Dispose()
     {
         GameManager.ExitGame();

@@ -587,7 +587,7 @@ public class PersonController : MonoBehaviour {
             yVelocity = 0;
 
             // Limit jump cooldown and limit direction (not allowed to jump straight up a slope)
-            if (MyInput.GetButton("Jump") && !obstructionAbove && currentGroundAngle >= minValidGroundAngle)
+            if (MyInput.GetButton("Jump") && !recentlyJumped && !obstructionAbove && currentGroundAngle >= minValidGroundAngle)
             {
                 recentlyJumped = true;
                 playerNetwork.Animator.SetAnimation(PlayerAnimation.Trigger_Jump, false);

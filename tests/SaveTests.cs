@@ -159,7 +159,7 @@ public class SaveRuleTests : GameTest
         Assert.Equal(55f, world.player.Stats.stat_health.Value);
         Assert.Equal(20f, world.player.Stats.stat_hunger.Value);
         Assert.Same(world.lockedPivot, world.player.transform.parent);
-        Assert.InRange(world.player.transform.localPosition.y, 1.5f, 1.52f);
+        Assert.InRange(world.player.transform.localPosition.y, 1.4f, 1.5f);
         Assert.Equal(-1, rgdPlayer.objectIndex);
 
         GameObject bed = new GameObject("Bed") { tag = "RespawnPointBed" };

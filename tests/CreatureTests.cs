@@ -51,7 +51,11 @@ public class CreatureTests : GameTest
         StartGame();
         PutInWater(world.player, PlayerInWater);
         AI_NetworkBehaviour fish = Spawn(AI_NetworkBehaviourType.PufferFish, PlayerInWater + new Vector3(0f, -1f, 4f));
+        AI_Movement movement = fish.GetComponent<AI_Movement>();
 
+        Assert.True(RunUntil(() => fish.GetComponent<AI_StateMachine>().currentState is AI_State_Chase_Water, 5f));
+        Run(0.3f);
+        Assert.Equal(3f, movement.movementSpeed);
         Assert.True(RunUntil(() => fish == null, 15f));
         Assert.Equal(97f, world.player.Stats.stat_health.Value);
         Assert.NotNull(Object.FindObjectOfType<PufferFishParticleCloud>());

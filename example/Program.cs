@@ -16,6 +16,7 @@ public static class Program
 
     public static void Main()
     {
+        UnityEngine.Random.InitState(7);
         GameScene.LoadMenu();
         GameManager.IsInNewGame = true;
         SaveAndLoad.CurrentGameFileName = "ExampleWorld";
@@ -51,11 +52,11 @@ public static class Program
         Input.SetAxis("Walk", 1f);
         Run(1.5f);
         Input.SetAxis("Walk", 0f);
-        Run(12f);
+        Run(20f);
 
         Print("the player spears the stone bird");
         world.host.DamageEntity(bird.networkEntity, null, 100f, bird.transform.position, Vector3.up, EntityType.Player);
-        Run(3f);
+        Run(15f);
 
         Print("saving");
         GameScene.Saving.SaveGame(true);

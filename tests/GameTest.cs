@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
+        UnityEngine.Random.InitState(1);
         SteamNetworking.ClearPackets();
         SteamUser.SignedInUser = Host;
         GameScene.LoadMenu();

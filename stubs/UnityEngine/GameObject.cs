@@ -28,11 +28,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         public Transform transform => m_Transform;
         public GameObject gameObject => this;
         public bool activeSelf => m_ActiveSelf;
@@ -139,11 +134,6 @@ namespace UnityEngine
         public static GameObject FindWithTag(string tag)
         {
             return Engine.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
         }
     }
 

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public static class Mathf
     {
-        public const float PI = MathF.PI;
         public const float Infinity = float.PositiveInfinity;
         public const float Deg2Rad = MathF.PI / 180f;
         public const float Rad2Deg = 180f / MathF.PI;
@@ -23,26 +22,6 @@ namespace UnityEngine
         public static float Max(float a, float b)
         {
             return a > b ? a : b;
-        }
-
-        public static float Sqrt(float f)
-        {
-            return MathF.Sqrt(f);
-        }
-
-        public static float Sin(float f)
-        {
-            return MathF.Sin(f);
-        }
-
-        public static float Cos(float f)
-        {
-            return MathF.Cos(f);
-        }
-
-        public static float Atan2(float y, float x)
-        {
-            return MathF.Atan2(y, x);
         }
 
         public static float Clamp(float value, float min, float max)
@@ -96,11 +75,6 @@ namespace UnityEngine
                 return target;
             }
             return current + MathF.Sign(target - current) * maxDelta;
-        }
-
-        public static bool Approximately(float a, float b)
-        {
-            return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), float.Epsilon * 8f);
         }
     }
 }

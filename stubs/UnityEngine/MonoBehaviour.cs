@@ -40,11 +40,6 @@ namespace UnityEngine
         {
             Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
         }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
-        }
     }
 
     public class YieldInstruction

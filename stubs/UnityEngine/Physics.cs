@@ -35,15 +35,12 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Vector3 normal;
-        public Collider thisCollider;
-        public Collider otherCollider;
     }
 
     public class Collision
     {
         public Collider collider;
         public ContactPoint[] contacts;
-        public Vector3 relativeVelocity;
         public GameObject gameObject => collider.gameObject;
         public Rigidbody rigidbody => collider.attachedRigidbody;
         public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
@@ -56,7 +53,6 @@ namespace UnityEngine
         public Vector3 point;
         public Vector3 normal;
         public Vector3 moveDirection;
-        public float moveLength;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
     }
@@ -122,8 +118,7 @@ namespace UnityEngine
                         collider = other,
                         normal = normal,
                         point = Center - Vector3.Scale(normal, Extents),
-                        moveDirection = motion.normalized,
-                        moveLength = motion.magnitude
+                        moveDirection = motion.normalized
                     };
                     gameObject.SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
                 }
@@ -168,15 +163,12 @@ namespace UnityEngine
         public Rigidbody connectedBody;
         public float minDistance;
         public float maxDistance;
-        public float spring = 10f;
-        public float damper = 0.2f;
     }
 
     public static class Physics
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
         internal const float Skin = 0.001f;
 
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
@@ -359,14 +351,13 @@ namespace UnityEngine
                 return;
             }
             rb.position += motion * best + normal * Skin;
-            Vector3 relative = rb.velocity;
             rb.velocity -= normal * Vector3.Dot(rb.velocity, normal);
             if (!touching.Add((mine, hit))) return;
             Vector3 point = mine.Center - Vector3.Scale(normal, mine.Extents);
             SendPair(mine, hit, "OnCollisionEnter", new Collision[]
             {
-                new Collision { collider = hit, relativeVelocity = relative, contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = mine, otherCollider = hit } } },
-                new Collision { collider = mine, relativeVelocity = -relative, contacts = new[] { new ContactPoint { point = point, normal = -normal, thisCollider = hit, otherCollider = mine } } }
+                new Collision { collider = hit, contacts = new[] { new ContactPoint { point = point, normal = normal } } },
+                new Collision { collider = mine, contacts = new[] { new ContactPoint { point = point, normal = -normal } } }
             });
         }
 

@@ -57,13 +57,6 @@ namespace UnityEngine
         }
 
         public Transform root => m_Parent == null ? this : m_Parent.root;
-        public int childCount => m_Children.Count;
-
-        public Transform GetChild(int index)
-        {
-            return m_Children[index];
-        }
-
         public void SetParent(Transform newParent)
         {
             SetParent(newParent, true);
@@ -95,16 +88,6 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(Vector3 point)
         {
             return Quaternion.Inverse(rotation) * (point - position);
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
         }
 
         public void Rotate(Vector3 axis, float angle)

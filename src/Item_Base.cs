@@ -6,6 +6,5 @@ using UnityEngine;
 public class Item_Base : ScriptableObject
 {
     public int UniqueIndex;
-    public string UniqueName;
     public Block blockPrefab;
 }

@@ -226,6 +226,10 @@ public class SaveRuleTests : GameTest
         GameScene.Set(GameScene.Saving, "autoSaveTimeDelay", 1f);
         try
         {
+            File.Delete(file);
+            Run(1.2f);
+            Assert.False(File.Exists(file));
+
             GeneralSettingsBox.AutoSave = false;
             StartGame();
             File.Delete(file);

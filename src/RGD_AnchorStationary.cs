@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using Steamworks;
 using UnityEngine;
 
 /// <summary>
@@ -36,6 +37,9 @@ public class RGD_AnchorStationary : RGD_Block
         }
     }
 
+    /// <summary>
+    /// Settles the anchor at its saved pose the way a settled anchor's network message does.
+    /// </summary>
     public void RestoreAnchor(Anchor_Stationary anchor)
     {
         if (anchor == null || !atBottom)
@@ -43,28 +47,10 @@ public class RGD_AnchorStationary : RGD_Block
             return;
         }
 
-        anchor.AtBottom = true;
-        anchor.CanUse = true;
-        anchor.DroppingAnchor = false;
-        anchor.GetAnchorBody().isKinematic = true;
-
         Transform anchorTransform = anchor.GetAnchorTransform();
-        anchorTransform.SetParent(null);
         anchorTransform.position = anchorPosition.Value;
         anchorTransform.eulerAngles = anchorRotation.Value;
-        anchor.Rope.SetPosition(0, anchorTransform);
-        anchor.Rope.SetPosition(1, anchor.RopeConnectionPoint);
-        anchor.JointDistance = jointDistance;
-
-        Raft raft = ComponentManager<Raft>.Value;
-        if (raft != null)
-        {
-            raft.AddAnchor(anchorTransform, true, anchor.gameObject);
-        }
-        else
-        {
-            Debug.LogError("NULL, Can't restore stationary anchor because the raft was not found");
-        }
+        anchor.Deserialize(new Message_StationaryAnchorCreate(Messages.StationaryAnchorCreate, anchor, anchorTransform, true, jointDistance), SteamUser.GetSteamID());
     }
 
     public override void GetObjectData(SerializationInfo info, StreamingContext sc)

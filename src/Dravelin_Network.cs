@@ -125,7 +125,8 @@ public class Dravelin_Network : MonoBehaviour, SceneEventInterface
     }
 
     /// <summary>
-    /// The host's world behaviours are the first a joining player hears of; they take the host's indices.
+    /// The host's world behaviours are the first a joining player hears of; they, and the players,
+    /// take the host's indices.
     /// </summary>
     private MonoBehaviour_Network RegisterHostBehaviour(Message_NetworkBehaviour msg)
     {
@@ -137,6 +138,12 @@ public class Dravelin_Network : MonoBehaviour, SceneEventInterface
         else if (msg.type == Messages.CreateHostNetworkEntities)
         {
             behaviour = ComponentManager<Network_Host_Entities>.Value;
+        }
+        else if (msg.type == Messages.Player_Create)
+        {
+            Network_Player player;
+            remoteUsers.TryGetValue(((Message_Player_Create)msg).steamID, out player);
+            behaviour = player;
         }
         if (behaviour != null)
         {

@@ -21,5 +21,6 @@ public enum Messages
     PufferFish_Explode,
     StationaryAnchorCreate,
     StationaryAnchorUse,
-    Arrow_Hit
+    Arrow_Hit,
+    Player_Create
 }

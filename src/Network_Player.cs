@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Steamworks;
 using UnityEngine;
@@ -40,8 +41,12 @@ public class Network_Player : MonoBehaviour_NetworkTick
 
     private void Start()
     {
+        if (!IsLocalPlayer)
+        {
+            Controller.SetNetworkPosition(transform.position);
+        }
         // A player who joins gets the world from the host, the host's own behaviours first: the
-        // others' create messages go through them.
+        // others' create messages go through them. Then every player hears of the joiner's indices.
         if (!IsLocalPlayer && Dravelin_Network.IsHost)
         {
             List<MonoBehaviour_Network> behaviours = new List<MonoBehaviour_Network> { ComponentManager<Network_Host>.Value, ComponentManager<Network_Host_Entities>.Value };
@@ -55,6 +60,7 @@ public class Network_Player : MonoBehaviour_NetworkTick
                 behaviour.Serialize_Create();
                 behaviour.SendMessages(steamID);
             }
+            SetIndexLocalPlayer();
         }
     }
 
@@ -88,6 +94,11 @@ public class Network_Player : MonoBehaviour_NetworkTick
         Network_Host_Entities.RemoveNetworkEntity(Stats);
         Stats.ObjectIndex = objectIndex;
         Network_Host_Entities.AddNetworkEntity(Stats);
+        if (Dravelin_Network.IsHost)
+        {
+            Serialize_Create();
+            SendMessagesToOthers();
+        }
     }
 
     /// <summary>
@@ -108,6 +119,11 @@ public class Network_Player : MonoBehaviour_NetworkTick
         Network.SendP2P(Network.HostID, message, sendType, channel);
     }
 
+    public override void Serialize_Create()
+    {
+        AddMessage(new Message_Player_Create(Messages.Player_Create, this));
+    }
+
     public override void Serialize_Update()
     {
         AddMessage(new Message_Player_Update(Messages.Update, this));
@@ -118,6 +134,9 @@ public class Network_Player : MonoBehaviour_NetworkTick
     {
         switch (msg.type)
         {
+            case Messages.Player_Create:
+                SetIndexRemotePlayer(msg.ObjectIndex, msg.BehaviourIndex);
+                return false;
             case Messages.Update:
                 if (IsLocalPlayer) return false;
                 Controller.SetNetworkProperties(msg as Message_Player_Update);
@@ -134,5 +153,16 @@ public class Network_Player : MonoBehaviour_NetworkTick
                 return true;
         }
         return false;
+    }
+}
+
+[Serializable]
+public class Message_Player_Create : Message_NetworkBehaviour
+{
+    public CSteamID steamID;
+
+    public Message_Player_Create(Messages type, Network_Player player) : base(type, player)
+    {
+        steamID = player.steamID;
     }
 }

@@ -72,20 +72,15 @@ public class ArrowTests : GameTest
     public void TheOtherPeersArrowLandsWhereTheShootersHit()
     {
         Vector3 hit = Vector3.zero;
+        StartGame(Host, () => Join(Client));
         StartGame(Client, () => Join(Host));
-        world.player.SetIndexRemotePlayer(100u, 100u);
         Arrow arrow = Shoot(new Vector3(1f, 3f, 1f), new Vector3(0f, -30f, 0f), world.player);
         Run(0.2f);
         hit = world.lockedPivot.InverseTransformPoint(arrow.transform.position);
         Assert.Equal("Deck", arrow.transform.parent.name);
 
         Arrow copy = null;
-        StartGame(Host, () =>
-        {
-            Network_Player shooter = Join(Client);
-            shooter.SetIndexRemotePlayer(100u, 100u);
-            copy = Shoot(new Vector3(1f, 3f, 1f), Vector3.zero, shooter);
-        });
+        StartGame(Host, () => copy = Shoot(new Vector3(1f, 3f, 1f), Vector3.zero, Join(Client)));
         Assert.True(Body(copy).isKinematic);
         Assert.Same(world.lockedPivot, copy.transform.parent);
         AssertNear(hit, copy.transform.localPosition);

@@ -54,7 +54,7 @@ public abstract class GameTest : IDisposable
 
     protected static Network_Player Join(ulong user)
     {
-        return GameScene.AddPlayer(new CSteamID(user), new Vector3(2f, 1.52f, 0f));
+        return GameScene.AddPlayer(new CSteamID(user), new Vector3(-2f, 1.52f, 0f));
     }
 
     protected static T Find<T>(Func<T, bool> match) where T : UnityEngine.Object

@@ -115,6 +115,36 @@ public class NetworkTests : GameTest
     }
 
     [Fact]
+    public void PlayersGetTheirIndicesFromTheHostAndReachEachOther()
+    {
+        Network_Player copy = null;
+        StartGame(Host, () => copy = Join(Client));
+        Run(1f);
+        AssertNear(new Vector3(-2f, 1.52f, 0f), copy.transform.position);
+        Look(30f, 0f);
+        world.host.DamageEntity(copy.Stats, null, 5f, Vector3.zero, Vector3.up, EntityType.Enemy);
+        Run(0.2f);
+
+        Network_Player hostCopy = null;
+        StartGame(Client, () => hostCopy = Join(Host));
+        Run(2f);
+        Assert.Equal(30f, hostCopy.transform.eulerAngles.y, 1);
+        Assert.Equal(95f, world.player.Stats.stat_health.Value);
+        Look(45f, 0f);
+        Input.SetAxis("Walk", 1f);
+        Run(0.3f);
+        Input.SetAxis("Walk", 0f);
+        Run(0.2f);
+        Vector3 sent = world.player.transform.localPosition;
+
+        StartGame(Host, () => copy = Join(Client));
+        Run(2f);
+        Assert.Same(world.lockedPivot, copy.transform.parent);
+        AssertNear(sent, copy.transform.localPosition, 0.05f);
+        Assert.Equal(45f, copy.transform.eulerAngles.y, 1);
+    }
+
+    [Fact]
     public void AJoiningClientGetsTheWorldAndThenItsUpdates()
     {
         StartGame();

@@ -62,28 +62,6 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void ARemotePlayerFollowsTheUpdatesItsOwnerSends()
-    {
-        StartGame(Client, () => Join(Host));
-        world.player.SetIndexRemotePlayer(100u, 100u);
-        Look(45f, 0f);
-        Hold("Walk", 1f, 0.3f);
-        Run(0.2f);
-        Vector3 sent = world.player.transform.localPosition;
-
-        Network_Player copy = null;
-        StartGame(Host, () =>
-        {
-            copy = Join(Client);
-            copy.SetIndexRemotePlayer(100u, 100u);
-        });
-        Run(2f);
-        Assert.Same(world.lockedPivot, copy.transform.parent);
-        AssertNear(sent, copy.transform.localPosition, 0.05f);
-        Assert.Equal(45f, copy.transform.eulerAngles.y, 1);
-    }
-
-    [Fact]
     public void MouseLookTurnsTheViewOnlyWithNoMenuOpen()
     {
         StartGame();

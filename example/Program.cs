@@ -30,7 +30,6 @@ public static class Program
         Anchor_Stationary anchor = world.PlaceAnchor();
         AI_NetworkBehaviour bird = Spawn(AI_NetworkBehaviourType.StoneBird, new Vector3(14f, 10f, 0f));
         Spawn(AI_NetworkBehaviourType.PufferFish, new Vector3(0f, -3f, 9f));
-        AI_NetworkBehaviour charger = Spawn(AI_NetworkBehaviourType.Charger, new Vector3(-6f, 1.5f, 0f));
 
         Print("the player looks at the anchor and presses Interact");
         Look(90f, -40f);
@@ -39,15 +38,19 @@ public static class Program
         Print($"anchor at the bottom: {anchor.AtBottom}, rope {anchor.JointDistance:0.0} m, raft speed {world.raft.Velocity.magnitude}");
         Look(-90f, 40f);
 
+        Run(10f, () => stones.Count > 0);
+        Run(1.5f);
+        AI_NetworkBehaviour charger = Spawn(AI_NetworkBehaviourType.Charger, new Vector3(-6f, 1.5f, 0f));
         Run(10f, () => charger.GetComponent<AI_StateMachine>().currentState is AI_State_Charger_Charge);
         Print("the player shoots an arrow at the charger");
-        Arrow arrow = UnityEngine.Object.Instantiate(world.arrowPrefab, player.CameraTransform.position, Quaternion.identity);
+        Vector3 aim = (charger.transform.position - player.CameraTransform.position).normalized;
+        Arrow arrow = UnityEngine.Object.Instantiate(world.arrowPrefab, player.CameraTransform.position + aim, Quaternion.identity);
         arrow.ObjectIndex = SaveAndLoad.GetUniqueObjectIndex();
-        arrow.Shoot((charger.transform.position - arrow.transform.position).normalized * 60f, player);
+        arrow.Shoot(aim * 60f, player);
         Run(1f);
         Print($"arrow stuck to {(arrow.transform.parent != null ? arrow.transform.parent.name : "nothing")}, charger health {charger.networkEntity.stat_health.Value}");
 
-        Run(14f);
+        Run(2f);
         Print("the player walks off the raft into the water");
         Input.SetAxis("Walk", 1f);
         Run(1.5f);

@@ -79,9 +79,8 @@ public class AI_State_PufferFish_Explode : AI_State
 
                     //make sure player can be seen from pufferfish
                     Vector3 dif = player.transform.position - stateMachine.transform.position;
-                    // A hit on the obstruction mask between fish and player blocks damage; the ray
-                    // length is explosionRadius, not the player's distance.
-                    if (!Physics.Raycast(stateMachine.transform.position, dif, explosionRadius, (int)LayerMasks.MASK_Obstruction))
+                    // A hit on the obstruction mask between fish and player blocks damage.
+                    if (!Physics.Raycast(stateMachine.transform.position, dif, dif.magnitude, (int)LayerMasks.MASK_Obstruction))
                     {
                         // The direction passed is from player toward the fish.
                         network_Host.DamageEntity(player.Stats, null, explosionDamage, player.transform.position, -dif, EntityType.Enemy);

@@ -379,7 +379,7 @@ public class SaveAndLoad : MonoBehaviour, SceneEventInterface
                 {
                     // Find spawnable
                     SpawnableFloatingObject spawnable = spawner.GetSpawnableFromIndex(rgdItem.uniqueSpawnableIndex);
-                    if(spawner != null)
+                    if(spawnable != null)
                     {
                         spawner.SpawnItem(rgdItem.Position.Value, rgdItem.Rotation.Value, spawnable, rgdItem.floatingObjectIndex, rgdItem.behaviourIndex, rgdItem.poolDuplicateIndex);
                     }

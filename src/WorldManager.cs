@@ -30,8 +30,9 @@ public class WorldManager : MonoBehaviour
         AzureSkyController sky = ComponentManager<AzureSkyController>.Value;
         if (sky != null)
         {
-            // The time of day wrapping past midnight starts a new day.
-            if (sky.Azure_Timeline < previousTimeOfDay)
+            // The time of day wrapping past midnight starts a new day: a fall of more than half a
+            // day is that wrap, a smaller one is the clock set back by a restore or the host.
+            if (previousTimeOfDay - sky.Azure_Timeline > 12f)
             {
                 DayCounter++;
             }

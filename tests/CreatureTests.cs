@@ -267,16 +267,19 @@ public class CreatureRuleTests : GameTest
     }
 
     [Fact]
-    public void ExplosionSparesAPlayerBehindAnObstruction()
+    public void ExplosionSparesOnlyAPlayerBehindAnObstruction()
     {
         StartGame();
         PutInWater(world.player, PlayerInWater);
+        Network_Player hidden = GameScene.AddPlayer(new Steamworks.CSteamID(Client), PlayerInWater + new Vector3(0f, 0f, 4f));
         AI_NetworkBehaviour fish = Spawn(AI_NetworkBehaviourType.PufferFish, PlayerInWater + new Vector3(0f, 0f, 2f));
-        Wall(PlayerInWater + new Vector3(0f, 0f, 1f), new Vector3(4f, 4f, 0.2f));
+        Wall(PlayerInWater + new Vector3(0f, 0f, 3f), new Vector3(4f, 4f, 0.2f));
+        Wall(PlayerInWater + new Vector3(0f, 0f, -0.6f), new Vector3(4f, 4f, 0.2f));
         Run(0.6f);
         AI_StateMachine_PufferFish machine = fish.GetComponent<AI_StateMachine_PufferFish>();
         machine.ChangeState(machine.state_explode);
         Assert.True(RunUntil(() => fish == null, 2f));
-        Assert.Equal(100f, world.player.Stats.stat_health.Value);
+        Assert.Equal(100f, hidden.Stats.stat_health.Value);
+        Assert.Equal(97f, world.player.Stats.stat_health.Value);
     }
 }

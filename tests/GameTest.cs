@@ -52,6 +52,17 @@ public abstract class GameTest : IDisposable
         return world;
     }
 
+    protected World LoadSavedGame()
+    {
+        GameManager.ExitGame();
+        GameScene.LoadMenu();
+        SaveAndLoad.WorldToLoad = GameScene.Saving.Load<RGD_Game>(SaveAndLoad.WorldPath + SaveAndLoad.CurrentGameFileName);
+        GameManager.IsInNewGame = false;
+        world = GameScene.Build();
+        Run(0.1f);
+        return world;
+    }
+
     protected static Network_Player Join(ulong user)
     {
         return GameScene.AddPlayer(new CSteamID(user), new Vector3(-2f, 1.52f, 0f));

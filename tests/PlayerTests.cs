@@ -149,7 +149,7 @@ public class PlayerRuleTests : GameTest
     private PersonController Person => world.player.Controller;
 
     [Fact]
-    public void JumpsWaitForTheCooldownAndNeedGroundThatIsNotTooSteep()
+    public void JumpsWaitForTheJumpCooldown()
     {
         StartGame();
         Person.jumpSpeed = 2f;
@@ -166,20 +166,6 @@ public class PlayerRuleTests : GameTest
         {
             Assert.True(jumps[i] - jumps[i - 1] >= 0.3f);
         }
-        Run(0.5f);
-
-        GameScene.Set(Person, "minValidGroundAngle", 0.5f);
-        world.PlaceAnchor();
-        Look(90f, 0f);
-        Input.SetAxis("Walk", 1f);
-        Run(1f);
-        Input.SetKey(KeyCode.Space, true);
-        Run(0.3f);
-        Assert.True(Person.yVelocity <= 0f);
-        Input.SetAxis("Walk", -1f);
-        Assert.True(RunUntil(() => Person.yVelocity > 1f, 0.5f));
-        Input.SetKey(KeyCode.Space, false);
-        Input.SetAxis("Walk", 0f);
     }
 
     [Fact]

@@ -8,17 +8,6 @@ using Xunit;
 
 public class SaveTests : GameTest
 {
-    private World LoadSavedGame()
-    {
-        GameManager.ExitGame();
-        GameScene.LoadMenu();
-        SaveAndLoad.WorldToLoad = GameScene.Saving.Load<RGD_Game>(SaveAndLoad.WorldPath + SaveAndLoad.CurrentGameFileName);
-        GameManager.IsInNewGame = false;
-        world = GameScene.Build();
-        Run(0.1f);
-        return world;
-    }
-
     [Fact]
     public void ASavedWorldComesBackWithItsCreaturesAnchorRaftAndPlayer()
     {
@@ -168,6 +157,33 @@ public class SaveRuleTests : GameTest
         world.player.Controller.controller.enabled = false;
         rgdPlayer.RestorePlayer(world.player);
         Assert.Equal(new Vector3(-2f, 3f, 1f), world.player.transform.position);
+    }
+
+    [Fact]
+    public void OnlyADayThatPassesInPlayIsCounted()
+    {
+        StartGame();
+        RGD_World rgdWorld = new RGD_World(world.sky, world.raft, world.raftCollisionManager, world.weatherManager);
+        rgdWorld.dayCounter = 2;
+        rgdWorld.timeOfDay = 0.175f;
+        rgdWorld.RestoreWorld(world.sky, world.raft, world.raftCollisionManager, world.weatherManager);
+        Run(0.1f);
+        Assert.Equal(2, WorldManager.DayCounter);
+        world.sky.AzureSetTime(23.999f, world.sky.Azure_DayCycle);
+        Run(0.2f);
+        Assert.Equal(3, WorldManager.DayCounter);
+    }
+
+    [Fact]
+    public void AFloatingItemItsSpawnerLacksIsSkippedAndTheRestLoads()
+    {
+        StartGame();
+        world.spawner.SpawnItem(new Vector3(5f, 0f, 5f), Vector3.zero, world.spawner.spawnables[0], SaveAndLoad.GetUniqueObjectIndex(), NetworkUpdateManager.GetUniqueBehaviourIndex(), 0).spawnableIndex = 99;
+        world.landmark.items[0].gameObject.SetActive(false);
+        GameScene.Saving.SaveGame(true);
+        LoadSavedGame();
+        Assert.Empty(world.spawner.spawnedObjects);
+        Assert.False(world.landmark.items[0].gameObject.activeSelf);
     }
 
     [Fact]

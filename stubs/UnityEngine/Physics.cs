@@ -337,6 +337,18 @@ namespace UnityEngine
             Collider mine = null, hit = null;
             foreach (Collider own in rb.GetComponentsInChildren<Collider>().Where(c => c.enabled && !c.isTrigger && c.attachedRigidbody == rb))
             {
+                // A body that starts inside a collider is pushed out the shortest way and touches it.
+                Collider inside = Colliders().FirstOrDefault(c => !c.isTrigger && BodyOf(c) != rb && Overlap(own, c, -Skin));
+                if (inside != null)
+                {
+                    Vector3 d = own.Center - inside.Center, depth = own.Extents + inside.Extents - new Vector3(Mathf.Abs(d.x), Mathf.Abs(d.y), Mathf.Abs(d.z));
+                    int axis = depth.x < depth.y ? (depth.x < depth.z ? 0 : 2) : (depth.y < depth.z ? 1 : 2);
+                    normal = Vector3.zero;
+                    normal[axis] = d[axis] < 0f ? -1f : 1f;
+                    rb.position += normal * (depth[axis] + Skin);
+                    Touch(rb, own, inside, normal);
+                    return;
+                }
                 if (Sweep(rb, own.Center, own.Extents, motion, out float t, out Vector3 n, out Collider other) && t < best)
                 {
                     best = t;
@@ -351,6 +363,11 @@ namespace UnityEngine
                 return;
             }
             rb.position += motion * best + normal * Skin;
+            Touch(rb, mine, hit, normal);
+        }
+
+        private static void Touch(Rigidbody rb, Collider mine, Collider hit, Vector3 normal)
+        {
             rb.velocity -= normal * Vector3.Dot(rb.velocity, normal);
             if (!touching.Add((mine, hit))) return;
             Vector3 point = mine.Center - Vector3.Scale(normal, mine.Extents);

@@ -335,10 +335,11 @@ namespace UnityEngine
             float best = 1f;
             Vector3 normal = Vector3.zero;
             Collider mine = null, hit = null;
+            List<Collider> colliders = Colliders();
             foreach (Collider own in rb.GetComponentsInChildren<Collider>().Where(c => c.enabled && !c.isTrigger && c.attachedRigidbody == rb))
             {
                 // A body that starts inside a collider is pushed out the shortest way and touches it.
-                Collider inside = Colliders().FirstOrDefault(c => !c.isTrigger && BodyOf(c) != rb && Overlap(own, c, -Skin));
+                Collider inside = colliders.FirstOrDefault(c => !c.isTrigger && BodyOf(c) != rb && Overlap(own, c, -Skin));
                 if (inside != null)
                 {
                     Vector3 d = own.Center - inside.Center, depth = own.Extents + inside.Extents - new Vector3(Mathf.Abs(d.x), Mathf.Abs(d.y), Mathf.Abs(d.z));

@@ -126,17 +126,17 @@ public class AI_Movement : MonoBehaviour
         {
             // Pitch rate grows as the obstacle gets closer through the interval; negative rotation
             // about right pitches up.
-            self.Rotate(self.right, Time.deltaTime * avoidCollisionSpeedFront.GetValueFromNormalized(normalizedDistanceFromCollision) * (turnUpFronCollision ? -1 : 1));
+            self.Rotate(Vector3.right, Time.deltaTime * avoidCollisionSpeedFront.GetValueFromNormalized(normalizedDistanceFromCollision) * (turnUpFronCollision ? -1 : 1));
 
             //side collision handling
             //if left side is blocked, turn right
             if (leftCollision)
             {
-                self.Rotate(self.up, Time.deltaTime * avoidCollisionRotationSpeed);
+                self.Rotate(Vector3.up, Time.deltaTime * avoidCollisionRotationSpeed);
             }
             else //otherwise turn left
             {
-                self.Rotate(self.up, -Time.deltaTime * avoidCollisionRotationSpeed);
+                self.Rotate(Vector3.up, -Time.deltaTime * avoidCollisionRotationSpeed);
             }
 
             MoveForward(self, movementSpeed);

@@ -23,9 +23,8 @@ public class AI_Movement_Lean : MonoBehaviour {
     #region Unity Methods
     void LateUpdate()
     {
-        // Raw euler difference; crossing 0/360 gives a jump of about 360, which saturates the lean
-        // for that frame.
-        rotDelta = transform.eulerAngles.y - previousRot;
+        // The shortest signed difference, so crossing 0/360 counts as the small turn it is.
+        rotDelta = Mathf.DeltaAngle(previousRot, transform.eulerAngles.y);
 
         float absRot = Mathf.Abs(rotDelta);
 

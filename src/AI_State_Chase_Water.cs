@@ -10,9 +10,9 @@ public class AI_State_Chase_Water : AI_State_Chase {
     {
         base.UpdateState();
 
-        // Checked after the base update, so the chase may complete or step towards a target that
-        // just left the water.
-        if (!Helper.IsValidWaterTarget(target))
+        // Checked after the base update, so the chase may step towards a target that just left
+        // the water; a chase that completed has left the state and keeps its next state.
+        if (active && !Helper.IsValidWaterTarget(target))
         {
             FindNewTarget();
         }

@@ -33,11 +33,11 @@ public class AI_State_StoneBird_GrabStone : AI_State
 
         grabStoneTimer += Time.deltaTime;
 
-        if(grabStoneTimer >= grabStoneTime)
+        // One grab runs at a time, however long the lift-off delay is.
+        if(grabStoneTimer >= grabStoneTime && WaitForSecondsAction == null)
         {
-            // Timer reset keeps the state from starting GrabStone twice in the same period.
             grabStoneTimer = 0;
-            StartCoroutine(GrabStone(liftOffDelay));
+            WaitForSecondsAction = StartCoroutine(GrabStone(liftOffDelay));
         }
     }
 
@@ -51,6 +51,9 @@ public class AI_State_StoneBird_GrabStone : AI_State
     public override void ExitState()
     {
         base.ExitState();
+        // A grab still waiting is dropped, so it can't change the state of a bird that left.
+        StopAllCoroutines();
+        WaitForSecondsAction = null;
         stateMachineStoneBird.animController.SetBool("Flying", true);
         stateMachineStoneBird.animController.SetBool("GrabbingStone", false);
     }
@@ -62,7 +65,8 @@ public class AI_State_StoneBird_GrabStone : AI_State
         yield return new WaitForSeconds(timeDelay);
         ParticleManager.PlaySystem("Vulture_PullStone", transform.position, true);
         stateMachineStoneBird.dropStoneState.SetStoneModelState(true);
-        // ChangeState runs after the delay, so the state stays active during it.
+        // ChangeState runs after the delay, so the state stays active during it; leaving the
+        // state earlier stops this.
         stateMachine.ChangeState(nextState);
     }
 

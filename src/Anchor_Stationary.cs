@@ -100,16 +100,14 @@ public class Anchor_Stationary : MonoBehaviour_Network
         {
             network = ComponentManager<Dravelin_Network>.Value;
         }
-        // Only the host added the anchor to the raft, so only the host removes it. An anchor still
-        // dropping counts, because DropAnchor registers it immediately.
-        if (Dravelin_Network.IsHost)
+        // The host added the anchor to the raft when it dropped, the others when they heard it
+        // settled, so every peer removes it. An anchor still dropping counts, because DropAnchor
+        // registers it immediately.
+        if (atBottom || droppingAnchor)
         {
-            if (atBottom || droppingAnchor)
+            if (raft != null && anchor != null)
             {
-                if (raft != null && anchor != null)
-                {
-                    raft.RemoveAnchor(anchor.transform);
-                }
+                raft.RemoveAnchor(anchor.transform);
             }
         }
 
@@ -249,10 +247,8 @@ public class Anchor_Stationary : MonoBehaviour_Network
 
     private void WeighAnchor()
     {
-        if (Dravelin_Network.IsHost)
-        {
-            raft.RemoveAnchor(anchor.transform);
-        }
+        // Every peer removes it: the others registered it when it settled.
+        raft.RemoveAnchor(anchor.transform);
         weighingAnchor = true;
         atBottom = false;
         // The body has to be non-kinematic again so the shortening joint can pull it up.

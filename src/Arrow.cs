@@ -63,10 +63,6 @@ public class Arrow : MonoBehaviour_Network
         {
             hostNetwork = ComponentManager<Network_Host>.Value;
         }
-        // Schedules a fallback return to the pool at three times removeTime, so an arrow that
-        // never hits anything is still recycled. With removeTime 10 that is 30 s. StopArrow
-        // cancels this and schedules the shorter removeTime instead.
-        StartCoroutine(Remove(removeTime * 3f));
     }
 
     private void Update()
@@ -334,6 +330,10 @@ public class Arrow : MonoBehaviour_Network
     {
         shootingPlayer = playerNetwork;
         body.AddForce(force, ForceMode.Impulse);
+        // Schedules a fallback return to the pool at three times removeTime, on every shot of a
+        // pooled arrow, so an arrow that never hits anything is still recycled. With removeTime
+        // 10 that is 30 s. StopArrow cancels this and schedules the shorter removeTime instead.
+        StartCoroutine(Remove(removeTime * 3f));
         // Only the shooter's copy collides physically, and remote copies wait for HandleHit.
         if (!shootingPlayer.IsLocalPlayer)
         {

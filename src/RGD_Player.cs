@@ -47,7 +47,7 @@ public class RGD_Player : SerializableBehaviour
         objectIndex = (int)player.ObjectIndex;
         behaviourIndex = (int)player.BehaviourIndex;
         dead = player.PlayerScript.IsDead;
-        rgdInventory = new RGD_PlayerInventory(ComponentManager<PlayerInventory>.Value);
+        rgdInventory = new RGD_PlayerInventory(player.Inventory);
         // The shift counter at save time. On restore, a different received count means the saved
         // world Position is stale, and RaftOffset is used instead.
         shiftCount = ComponentManager<Network_Host>.Value.worldManager.shiftCounter;

@@ -139,7 +139,7 @@ public class RGD_World : SerializableBehaviour
         raftXPos = 0;
         raftZPos = 0;
         raftYRot = 0;
-        worldGuid = "Default WorldGuid";
+        worldGuid = Guid.Empty.ToString();
         timeOfDay = 0f;
         // Default weather index when nothing was read.
         weatherIndex = -1;

@@ -202,10 +202,14 @@ public class SaveAndLoad : MonoBehaviour, SceneEventInterface
 
         BinaryFormatter bf = new BinaryFormatter();
         FileStream stream = File.Create(filename);
-
-        bf.Serialize(stream, raftgamedata);
-
-        stream.Close();
+        try
+        {
+            bf.Serialize(stream, raftgamedata);
+        }
+        finally
+        {
+            stream.Close();
+        }
  	}
     
     #endregion
@@ -623,7 +627,8 @@ public class SaveAndLoad : MonoBehaviour, SceneEventInterface
         }
 
         Network_Player localPlayer = ComponentManager<Network_Player>.Value;
-        RGD_User player = rgd_users.GetUser(WorldGuid, localPlayer.steamID.m_SteamID);
+        // An unreadable users file leaves rgd_users null; the player then starts as new.
+        RGD_User player = rgd_users != null ? rgd_users.GetUser(WorldGuid, localPlayer.steamID.m_SteamID) : null;
         if (player != null)
         {
             player.rgdPlayer.RestorePlayer(localPlayer);

@@ -107,6 +107,12 @@ public class ArrowTests : GameTest
         Assert.True(Body(mine).useGravity);
         Assert.False(mine.GetComponents<BoxCollider>()[1].enabled);
         Assert.True(mine.GetComponent<TrailRenderer>().enabled);
+
+        mine.gameObject.SetActive(true);
+        mine.transform.position = new Vector3(60f, 30f, -60f);
+        mine.Shoot(new Vector3(0f, 1f, 0f), world.player);
+        Run(1.6f);
+        Assert.False(mine.gameObject.activeSelf);
     }
 }
 

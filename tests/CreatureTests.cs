@@ -219,6 +219,18 @@ public class CreatureRuleTests : GameTest
         Assert.True(self.forward.y > 0.1f);
         Assert.True(self.position.z < 61f);
 
+        Transform turned = Spawn(AI_NetworkBehaviourType.Charger, new Vector3(60f, 5f, -60f)).transform;
+        turned.GetComponent<AI_StateMachine>().enabled = false;
+        turned.rotation = Quaternion.Euler(0f, 90f, 0f);
+        Wall(new Vector3(61.5f, 5f, -60f), new Vector3(1f, 6f, 6f));
+        for (int i = 0; i < 20; i++)
+        {
+            movement.MoveLookObstruction(turned, new Vector3(70f, 5f, -60f), 2f, 2f);
+            Engine.RunFrame(GameScene.DeltaTime);
+        }
+        Assert.True(turned.forward.y > 0.1f);
+        Assert.True(turned.position.x < 61f);
+
         Transform clear = Spawn(AI_NetworkBehaviourType.Charger, new Vector3(-60f, 5f, 60f)).transform;
         clear.GetComponent<AI_StateMachine>().enabled = false;
         Vector3 clearTarget = new Vector3(-60f, 5f, 70f);
@@ -247,6 +259,15 @@ public class CreatureRuleTests : GameTest
         Assert.True(machine.pickupItem.canBePickedUp);
         Assert.False(bird.GetComponentInChildren<RagdollManager>().GetComponent<Rigidbody>().isKinematic);
         Assert.False(bird.GetComponent<AI_Movement_Lean>().enabled);
+
+        AI_NetworkBehaviour grabbing = Spawn(AI_NetworkBehaviourType.StoneBird, new Vector3(-60f, 10f, 60f));
+        Run(0.6f);
+        AI_StateMachine_StoneBird grabMachine = grabbing.GetComponent<AI_StateMachine_StoneBird>();
+        grabMachine.ChangeState(State<AI_State_StoneBird_GrabStone>(grabbing));
+        Run(1.5f);
+        world.host.DamageEntity(grabbing.networkEntity, null, 100f, grabbing.transform.position, Vector3.up, EntityType.Player);
+        Run(1f);
+        Assert.IsType<AI_State_Dead_StoneBird>(grabMachine.currentState);
     }
 
     [Fact]

@@ -135,10 +135,12 @@ public class SaveRuleTests : GameTest
         StartGame();
         RGD_World rgdWorld = new RGD_World(world.sky, world.raft, world.raftCollisionManager, world.weatherManager);
         rgdWorld.raftXPos = float.NaN;
-        rgdWorld = RoundTrip(rgdWorld, "WeatherIndex", "DayCounter");
+        rgdWorld = RoundTrip(rgdWorld, "WeatherIndex", "DayCounter", "WorldGuid");
         Assert.Equal(0f, rgdWorld.raftXPos);
         Assert.Equal(-1, rgdWorld.weatherIndex);
         Assert.Equal(0, rgdWorld.dayCounter);
+        rgdWorld.RestoreWorld(world.sky, world.raft, world.raftCollisionManager, world.weatherManager);
+        Assert.Equal(Guid.Empty, SaveAndLoad.WorldGuid);
 
         world.player.Stats.stat_health.Value = 70f;
         RGD_Player rgdPlayer = RoundTrip(new RGD_Player(world.player), "Position", "Health", "Hunger", "ObjectIndex");
@@ -276,5 +278,19 @@ public class SaveRuleTests : GameTest
         File.WriteAllText(file, "not a save");
         Assert.Null(GameScene.Saving.Load<RGD_Game>(file));
         Assert.Null(GameScene.Saving.Load<RGD_Game>(SaveAndLoad.WorldPath + "Missing"));
+
+        world.player.Stats.stat_health.Value = 60f;
+        GameScene.Saving.SaveGame(true);
+        File.WriteAllText(SaveAndLoad.RGDUserPath, "not a save");
+        typeof(SaveAndLoad).GetField("rgd_users", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+        try
+        {
+            LoadSavedGame();
+            Assert.Equal(100f, world.player.Stats.stat_health.Value);
+        }
+        finally
+        {
+            File.Delete(SaveAndLoad.RGDUserPath);
+        }
     }
 }
